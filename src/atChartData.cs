@@ -1,0 +1,9 @@
+namespace CalroRix
+{
+    /// <summary>
+    /// Holds no members yet.
+    /// </summary>
+    public class atChartData
+    {
+    }
+}
