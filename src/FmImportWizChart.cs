@@ -60,9 +60,9 @@ namespace CalroRix
                     MessageBox.Show("Неверный выбор типа контроллера");
                 }
                 string itemText = this.clbParams.GetItemText(this.clbParams.SelectedItem);
-                // The signal number comes after the last '=' in the item text, which is the format
-                // written in tabPage2_Enter.
-                string[] strArray = itemText.Split(new char[] { '=' });
+                // The signal number comes after the last '=' or space in the item text, which is the
+                // format written in tabPage2_Enter.
+                string[] strArray = itemText.Split(new char[] { '=', ' ' });
                 int num2 = Convert.ToInt32(strArray[strArray.Length - 1]);
                 int num3 = -1;
                 for (int i = 0; i < this.signals.Length; i++)
@@ -111,7 +111,7 @@ namespace CalroRix
             for (int i = 0; i < this.clbParams.CheckedItems.Count; i++)
             {
                 string itemText = this.clbParams.GetItemText(this.clbParams.CheckedItems[i]);
-                string[] strArray = itemText.Split(new char[] { '=' });
+                string[] strArray = itemText.Split(new char[] { '=', ' ' });
                 int num3 = Convert.ToInt32(strArray[strArray.Length - 1]);
                 int num4 = -1;
                 for (int j = 0; j < this.signals.Length; j++)
@@ -500,7 +500,7 @@ namespace CalroRix
             if (this.clbParams.SelectedItem != null)
             {
                 string itemText = this.clbParams.GetItemText(this.clbParams.SelectedItem);
-                string[] strArray = itemText.Split(new char[] { '=' });
+                string[] strArray = itemText.Split(new char[] { '=', ' ' });
                 int num3 = Convert.ToInt32(strArray[strArray.Length - 1]);
                 int index = -1;
                 for (int i = 0; i < this.signals.Length; i++)
@@ -609,7 +609,7 @@ namespace CalroRix
             if (selectedIndex != -1)
             {
                 string itemText = this.clbParams.GetItemText(this.clbParams.SelectedItem);
-                string[] strArray = itemText.Split(new char[] { '=' });
+                string[] strArray = itemText.Split(new char[] { '=', ' ' });
                 int num3 = Convert.ToInt32(strArray[strArray.Length - 1]);
                 selectedIndex = -1;
                 for (int i = 0; i < this.signals.Length; i++)
@@ -636,8 +636,11 @@ namespace CalroRix
                 Signal signal = this.signals[selectedIndex];
                 // After sorting, the calendar opens on the month of the earliest day.
                 Array.Sort<DateTime>(signal.sigdates);
-                this.monthCalendar1.ActiveMonth.Month = signal.sigdates[0].Month;
-                this.monthCalendar1.ActiveMonth.Year = signal.sigdates[0].Year;
+                if (signal.sigdates.Length > 0)
+                {
+                    this.monthCalendar1.ActiveMonth.Month = signal.sigdates[0].Month;
+                    this.monthCalendar1.ActiveMonth.Year = signal.sigdates[0].Year;
+                }
                 this.monthCalendar1.Invalidate();
             }
         }
@@ -755,6 +758,11 @@ namespace CalroRix
                             num3++;
                         }
                         item = item + Convert.ToString(number);
+                        if (num3 == i)
+                        {
+                            this.signals[i].signum = number;
+                            this.signals[i++].signame = item;
+                        }
                         // Every parameter starts checked, so "load selected" takes all of them
                         // unless the user unticks some.
                         this.clbParams.Items.Add(item, true);
@@ -772,7 +780,7 @@ namespace CalroRix
                         {
                             foreach (string str8 in files)
                             {
-                                strArray3 = str8.Split(new char[] { '\\' });
+                                strArray3 = str8.Split(new char[] { '\\', '/' });
                                 string str9 = strArray3[strArray3.GetLength(0) - 1];
                                 str9 = str9.Replace(".dat", "");
                                 // The file name is read as DDMMYY, and the two-digit year is taken

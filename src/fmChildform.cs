@@ -197,10 +197,7 @@ namespace CalroRix
                             y = System.BitConverter.ToDouble(buf, 0);
 
                             PointPair pp = new PointPair(x, y);
-                            // Points go to CurveList[r], so this assumes the chart had no curves
-                            // before loading. With curves already present, the points of row r
-                            // land on an older curve.
-                            this.zgChart1.GraphPane.CurveList[r].AddPoint(pp);
+                            li.AddPoint(pp);
                         }
                     }
                 }
@@ -241,9 +238,7 @@ namespace CalroRix
                     DateTime LDT = new DateTime();
                     LDT += TS;
                     PointPair pp = new PointPair(LDT.ToOADate(), val);
-                    // The new curve is assumed to be at index 0, which holds only when the chart
-                    // started empty.
-                    zgChart1.GraphPane.CurveList[0].AddPoint(pp);
+                    li.AddPoint(pp);
                 }
                 br.Close();
                 fs.Close();
@@ -388,8 +383,7 @@ namespace CalroRix
         }
 
         /// <summary>
-        /// Only re-posts itself to the UI thread. On the UI thread it does nothing, so values sent
-        /// here are never plotted.
+        /// Adds one value to the series named serie through StorePointCollection, on the UI thread.
         /// </summary>
         public void StoreSignalData(string serie, float YValue, DateTime XValue)
         {
@@ -397,6 +391,10 @@ namespace CalroRix
             {
                 StoreSignalDataCallback d = new StoreSignalDataCallback(StoreSignalData);
                 this.Invoke(d, new object[] { serie, YValue, XValue });
+            }
+            else
+            {
+                StorePointCollection(serie, new atPoint[] { new atPoint { XValue = XValue, YValue = YValue } });
             }
         }
 
@@ -419,9 +417,7 @@ namespace CalroRix
                 bool bExists = false;
                 foreach ( CurveItem li in gp.CurveList )
                 {
-                    // Tag.ToString() throws on a curve without a Tag, such as one loaded from a
-                    // file by LoadData or LoadFile.
-                    if (li.Tag.ToString() == serie)
+                    if (serie.Equals(li.Tag))
                     {
                         bExists = true;
                         break;
@@ -430,10 +426,7 @@ namespace CalroRix
                 if (!bExists)
                 {
                     LineItem li = new LineItem(serie);
-                    // A new Random per curve is time-seeded, so curves created in quick succession
-                    // often get the same colour.
-                    Random rnd = new Random();
-                    li.Color = this._colors[rnd.Next(this._colors.Length)];
+                    li.Color = this._colors[cp.rnd.Next(this._colors.Length)];
                     li.Tag = serie;
                     Symbol symbol = new Symbol(SymbolType.None, li.Color);
                     symbol.Size = 3;
