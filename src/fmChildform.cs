@@ -599,8 +599,9 @@ namespace CalroRix
             int width = this.PropsWidth;
 
             // Toggles the properties panel: it collapses it to zero width, or opens it at the
-            // width last saved.
-            if (this.scPanel.Panel2.Width > 0)
+            // width last saved. The splitter's place tells whether it is open: Mono keeps Panel2's
+            // width when it pushes the collapsed panel past the edge.
+            if (this.scPanel.SplitterDistance + this.scPanel.SplitterWidth < this.scPanel.Width)
             {
                 this.scPanel.SplitterDistance = scPanel.Width;
             }

@@ -22,7 +22,7 @@ namespace CalroRix.Tests
             for (int i = 0; i < 100 && main == null; i++)
             {
                 Thread.Sleep(100);
-                main = Ui.Do(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.IsMdiContainer && f.MdiChildren.Length > 0));
+                main = Ui.Do(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.InvokeRequired && f.IsMdiContainer && f.MdiChildren.Length > 0));
             }
             Assert.NotNull(main);
             Assert.IsType<fmImportWizChart>(main.Invoke(new Func<Form>(() => main.MdiChildren.Single())));

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -113,6 +114,12 @@ namespace CalroRix.Tests
                 f.Controls.OfType<Button>().First(b => b.Text == "Save").PerformClick();
                 return f.Text;
             });
+        }
+
+        // A curve's points as "dd.MM.yyyy HH:mm value".
+        public static string[] Points(ZedGraph.CurveItem curve)
+        {
+            return Enumerable.Range(0, curve.Points.Count).Select(i => DateTime.FromOADate(curve.Points[i].X).ToString("dd.MM.yyyy HH:mm", CultureInfo.InvariantCulture) + " " + curve.Points[i].Y.ToString(CultureInfo.InvariantCulture)).ToArray();
         }
 
         static string Close(Form form, string text)
