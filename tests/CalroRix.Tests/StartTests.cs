@@ -15,19 +15,17 @@ namespace CalroRix.Tests
         [Fact]
         public void J1_StartOpensMainWindowWithWizard()
         {
+            IAsyncResult run = Ui.Begin(() => Ui.Program.GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new string[0] }));
             Form main = null;
-            Thread thread = new Thread(() => Ui.Program.GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new string[0] }));
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
             for (int i = 0; i < 100 && main == null; i++)
             {
                 Thread.Sleep(100);
-                main = Ui.Do(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.InvokeRequired && f.IsMdiContainer && f.MdiChildren.Length > 0));
+                main = Ui.Do(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Text == "CalroRix" && f.MdiChildren.Length > 0));
             }
             Assert.NotNull(main);
-            Assert.IsType<fmImportWizChart>(main.Invoke(new Func<Form>(() => main.MdiChildren.Single())));
-            main.Invoke(new Action(main.Close));
-            Assert.True(thread.Join(10000));
+            Assert.True(Ui.Do(() => main.IsMdiContainer && main.MdiChildren.Single() is fmImportWizChart));
+            Ui.Do(main.Close);
+            Assert.True(run.AsyncWaitHandle.WaitOne(10000));
         }
 
         static CurveList Curves(Form chart)
@@ -96,15 +94,21 @@ namespace CalroRix.Tests
             return form.Text;
         }
 
+        // Runs a toolbar handler that asks for a file to write, and answers it with this file.
+        static void Write(Form chart, string handler, string file)
+        {
+            var answer = Ui.AnswerFile(file);
+            Ui.Do(() => Ui.Call(chart, handler, null, EventArgs.Empty));
+            answer.Wait();
+        }
+
         [Fact]
         public void J7_SavedChartReopensWithTheSameCurves()
         {
             string dir = Files.NewFolder();
             string saved = Path.Combine(dir, "saved.tcf");
             Form chart = Ui.Do(() => Ui.Start(Files.Tcf(dir)).MdiChildren.Single());
-            var answer = Ui.AnswerFile(saved);
-            Ui.Do(() => Ui.Call(chart, "tsbSaveFile_Click", null, EventArgs.Empty));
-            answer.Wait();
+            Write(chart, "tsbSaveFile_Click", saved);
 
             CurveList before = Curves(chart);
             CurveList after = Curves(Ui.Do(() => Ui.Start(saved).MdiChildren.Single()));
@@ -123,9 +127,7 @@ namespace CalroRix.Tests
             string dir = Files.NewFolder();
             string csv = Path.Combine(dir, "out.csv");
             Form chart = Ui.Do(() => Ui.Start(Files.Dat(dir)).MdiChildren.Single());
-            var answer = Ui.AnswerFile(csv);
-            Ui.Do(() => Ui.Call(chart, "tsbExportData_Click", null, EventArgs.Empty));
-            answer.Wait();
+            Write(chart, "tsbExportData_Click", csv);
 
             CurveItem curve = Curves(chart)[0];
             Assert.Equal(new[]

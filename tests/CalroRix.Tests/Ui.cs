@@ -25,7 +25,11 @@ namespace CalroRix.Tests
                 control = new Control();
                 control.CreateControl();
                 ready.Set();
-                Application.Run();
+                // The start's own message loop runs inside this one and quits both when it ends.
+                while (true)
+                {
+                    Application.Run();
+                }
             });
             thread.SetApartmentState(ApartmentState.STA);
             thread.IsBackground = true;
@@ -42,6 +46,11 @@ namespace CalroRix.Tests
         public static void Do(Action a)
         {
             invoker.Invoke(a);
+        }
+
+        public static IAsyncResult Begin(Action a)
+        {
+            return invoker.BeginInvoke(a);
         }
 
         // The main window with what the start opens for these arguments.
