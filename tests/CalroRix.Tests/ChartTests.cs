@@ -67,7 +67,7 @@ namespace CalroRix.Tests
             string folder = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
             int before = Directory.Exists(folder) ? Directory.GetFiles(folder, "*.pdf").Length : 0;
             fmChildform chart = Chart(Files.Tcf(Files.NewFolder()));
-            var answer = Ui.Answer(f => f.GetType().Name == "DialogForm" ? Press(f) : null);
+            var answer = Ui.AnswerDialog("OK");
             Click(chart, "tsbPrint_Click");
             answer.Wait();
             for (int i = 0; i < 300 && (!Directory.Exists(folder) || Directory.GetFiles(folder, "*.pdf").Length == before); i++)
@@ -75,13 +75,6 @@ namespace CalroRix.Tests
                 Thread.Sleep(100);
             }
             Assert.Equal(before + 1, Directory.GetFiles(folder, "*.pdf").Length);
-        }
-
-        static string Press(Form dialog)
-        {
-            string buttons = string.Join("|", dialog.Controls.OfType<Button>().Select(b => b.Text));
-            dialog.Controls.OfType<Button>().First(b => b.Text == "Print" || b.Text == "OK").PerformClick();
-            return buttons;
         }
 
         [Fact]

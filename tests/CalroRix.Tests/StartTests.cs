@@ -77,7 +77,7 @@ namespace CalroRix.Tests
                     path.Items.Add("/old" + i);
                 }
             });
-            var answer = Ui.Answer(f => f.GetType().Name == "DialogForm" ? Click(f, "OK") : null);
+            var answer = Ui.AnswerDialog("OK");
             Ui.Do(() => Ui.Call(wizard, "button1_Click", null, EventArgs.Empty));
             answer.Wait();
             Assert.Equal(10, Ui.Do(() => path.Items.Count));
@@ -86,12 +86,6 @@ namespace CalroRix.Tests
 
             Form again = Ui.Do(() => Ui.Start().MdiChildren.Single());
             Assert.Contains(dir, Ui.Do(() => Ui.Get<ComboBox>(again, "cmbPath").Items.Cast<string>().ToArray()));
-        }
-
-        static string Click(Form form, string button)
-        {
-            form.Controls.OfType<Button>().First(b => b.Text == button).PerformClick();
-            return form.Text;
         }
 
         // Runs a toolbar handler that asks for a file to write, and answers it with this file.

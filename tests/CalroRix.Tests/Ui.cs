@@ -109,6 +109,12 @@ namespace CalroRix.Tests
             return Answer(f => f.GetType().Name == "MessageBoxForm" ? Close(f, Get<string>(f, "msgbox_text")) : null);
         }
 
+        // Presses this button of the next common dialog.
+        public static Task<string> AnswerDialog(string button)
+        {
+            return Answer(f => f.GetType().Name == "DialogForm" ? Press(f, button) : null);
+        }
+
         // Answers the next file dialog with this file.
         public static Task<string> AnswerFile(string file)
         {
@@ -120,9 +126,14 @@ namespace CalroRix.Tests
                     return null;
                 }
                 name.Text = file;
-                f.Controls.OfType<Button>().First(b => b.Text == "Save").PerformClick();
-                return f.Text;
+                return Press(f, "Save");
             });
+        }
+
+        static string Press(Form dialog, string button)
+        {
+            dialog.Controls.OfType<Button>().First(b => b.Text == button).PerformClick();
+            return dialog.Text;
         }
 
         // A curve's points as "dd.MM.yyyy HH:mm value".
