@@ -64,7 +64,7 @@ namespace CalroRix.Tests
         [Fact]
         public void J9_PrintPutsTheChartOnThePdfPrinter()
         {
-            string folder = Path.Combine(Environment.GetEnvironmentVariable("HOME"), "PDF");
+            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
             int before = Directory.Exists(folder) ? Directory.GetFiles(folder, "*.pdf").Length : 0;
             fmChildform chart = Chart(Files.Tcf(Files.NewFolder()));
             var answer = Ui.AnswerDialog("OK");
