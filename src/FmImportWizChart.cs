@@ -257,6 +257,7 @@ namespace CalroRix
             this.tabControl1.Size = new Size(0x25d, 0x195);
             this.tabControl1.TabIndex = 0;
             this.tabControl1.TabStop = false;
+            this.tabControl1.Selected += new TabControlEventHandler(this.tabControl1_Selected);
             this.tabPage1.Controls.Add(this.cmbPath);
             this.tabPage1.Controls.Add(this.pictureBox1);
             this.tabPage1.Controls.Add(this.btnSelectFolder);
@@ -313,7 +314,6 @@ namespace CalroRix
             this.tabPage2.TabIndex = 1;
             this.tabPage2.Text = "2";
             this.tabPage2.UseVisualStyleBackColor = true;
-            this.tabPage2.Enter += new EventHandler(this.tabPage2_Enter);
             this.toolStrip1.AutoSize = false;
             this.toolStrip1.CanOverflow = false;
             this.toolStrip1.Dock = DockStyle.None;
@@ -645,6 +645,16 @@ namespace CalroRix
             }
         }
 
+        private void tabControl1_Selected(object sender, TabControlEventArgs e)
+        {
+            // Page 2 is set up when the wizard comes to it. Its Enter event is not used for that,
+            // since Mono raises it again each time the focus moves between the page's controls.
+            if (e.TabPage == this.tabPage2)
+            {
+                this.tabPage2_Enter(sender, e);
+            }
+        }
+
         private void tabPage1_Enter(object sender, EventArgs e)
         {
             int selectedIndex = this.tabControl1.SelectedIndex;
@@ -683,8 +693,8 @@ namespace CalroRix
                 this.btnNext.Enabled = true;
             }
             this.btnPrev.Enabled = true;
-            // The list is rebuilt from the files every time page 2 is entered, so ticks and day
-            // choices made earlier are discarded.
+            // The list is rebuilt from the files every time the wizard comes to page 2, so ticks and
+            // day choices made earlier are discarded.
             this.clbParams.Items.Clear();
             string path = "ai.sig";
             if (File.Exists(path))

@@ -115,6 +115,29 @@ namespace CalroRix.Tests
             Assert.Equal(TwoDays.Take(2), Ui.Points(curves[1]));
         }
 
+        // Presses the button after moving the focus to it, as a click does.
+        static CurveList Press(Form wizard, string button)
+        {
+            Ui.Do(() => Ui.Get<Button>(wizard, button).Focus());
+            return Load(wizard, button + "_Click");
+        }
+
+        [Fact]
+        public void PageTwoKeepsTicksAndSelectionWhileTheFocusMoves()
+        {
+            Form wizard = PageTwo(Files.Recorder(true, "12/150312", "7/150312"));
+            Ui.Do(() =>
+            {
+                CheckedListBox list = Ui.Get<CheckedListBox>(wizard, "clbParams");
+                list.Focus();
+                list.SetItemChecked(0, false);
+                list.SelectedIndex = 1;
+                Ui.Call(wizard, "clbParams_Click", null, EventArgs.Empty);
+            });
+            Assert.Equal(new[] { "Давление" }, Press(wizard, "btnLoadSelected").Select(c => c.Label.Text));
+            Assert.Equal("Давление", Press(wizard, "btnLoadCurrent").Single().Label.Text);
+        }
+
         [Fact]
         public void ParametersMissingFromAiSigListShowTheirDaysAndLoad()
         {
