@@ -777,8 +777,9 @@ namespace CalroRix
                         // unless the user unticks some.
                         this.clbParams.Items.Add(item, true);
                         // Each parameter's day files sit in a subfolder named by its number, under
-                        // the chosen folder.
-                        string[] files = Directory.GetFiles(this.cmbPath.Text + @"\" + Convert.ToString(number), "*.dat");
+                        // the chosen folder. A missing subfolder counts as one without day files.
+                        string folder = this.cmbPath.Text + @"\" + Convert.ToString(number);
+                        string[] files = Directory.Exists(folder) ? Directory.GetFiles(folder, "*.dat") : new string[0];
                         // num3 is the loop position where the search for the number stopped. When
                         // the number is known, the dates and files go onto the matching entry of
                         // signals.

@@ -119,7 +119,7 @@ namespace CalroRix
 
             if ( filename.Contains(".tcf") )
             {
-                FileStream fs = new FileStream(filename, FileMode.Open);
+                FileStream fs = new FileStream(filename, FileMode.Open, FileAccess.Read);
 
                 byte tag;
                 byte[] buf = new byte[256];
@@ -225,8 +225,9 @@ namespace CalroRix
                 byte min, hour;
 
                 // Each .dat record is 4 bytes: an Int16 value in tenths, then a minute byte, then
-                // an hour byte. For example, 235, 30, 14 plots 23.5 at 14:30.
-                while (fs.Position < fs.Length)
+                // an hour byte. For example, 235, 30, 14 plots 23.5 at 14:30. A last record cut
+                // short is left unread.
+                while (fs.Position + 4 <= fs.Length)
                 {
                     value = br.ReadInt16();
                     val = (double)value / 10;
@@ -330,10 +331,12 @@ namespace CalroRix
                     zgChart1.GraphPane.CurveList.Add(li);
                 }
 
-                while (fs.Position < fs.Length)
+                // A last record cut short is left unread.
+                while (fs.Position + (devtype == 0 ? 4 : 8) <= fs.Length)
                 {
                     // Type 0 records are 4 bytes (Int16 tenths, minute, hour). Type 1 records are
-                    // 8 bytes (float value, minute, hour, Int16 that is read and ignored).
+                    // 8 bytes (float value, minute, hour, Int16 that is read and ignored). Any other
+                    // type has no record layout, so nothing is read.
                     if (devtype == 0)
                     {
                         value = br.ReadInt16();
@@ -354,6 +357,7 @@ namespace CalroRix
                         min = 0;
                         hour = 0;
                         val = 0;
+                        break;
                     }
 
                     DateTime LDT;
@@ -723,8 +727,11 @@ namespace CalroRix
         public void SaveParams()
         {
             // Saved as the distance from the right edge, so the panel keeps its width when the
-            // window size changes.
-            PropsWidth = scPanel.Width - scPanel.SplitterDistance;
+            // window size changes. A collapsed panel keeps the width it had when it was open.
+            if (scPanel.SplitterDistance + scPanel.SplitterWidth < scPanel.Width)
+            {
+                PropsWidth = scPanel.Width - scPanel.SplitterDistance;
+            }
 
             // The settings key is opened for writing and created if it is absent. The width is
             // stored per user.

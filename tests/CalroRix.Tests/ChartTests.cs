@@ -62,6 +62,15 @@ namespace CalroRix.Tests
         }
 
         [Fact]
+        public void LoadFileWithAnUnknownControllerReadsNothing()
+        {
+            string file = Files.Dat(Files.NewFolder());
+            fmChildform chart = Chart(file);
+            Assert.True(Ui.Begin(() => chart.LoadFile(2, file, "x", 2024, 3, 1)).AsyncWaitHandle.WaitOne(5000));
+            Assert.Equal(0, chart.zgChart1.GraphPane.CurveList["x"].Points.Count);
+        }
+
+        [Fact]
         public void J9_PrintPutsTheChartOnThePdfPrinter()
         {
             string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");

@@ -1,5 +1,6 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Pabo.Calendar;
@@ -151,11 +152,18 @@ namespace CalroRix.Tests
             Assert.Equal(new[] { "Температура", "Параметр 99", "Параметр 98" }, Load(wizard, "btnLoadSelected_Click").Select(c => c.Label.Text));
         }
 
-        [Fact]
-        public void ParameterWithoutDayFilesLeavesTheCalendarMonth()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ParameterWithoutDayFilesLeavesTheCalendarMonth(bool withoutFolder)
         {
             var message = Ui.AnswerMessage();
-            Form wizard = PageTwo(Files.Recorder(true, "5/", "12/150312"));
+            string recorder = Files.Recorder(true, "5/", "12/150312");
+            if (withoutFolder)
+            {
+                Directory.Delete(Path.Combine(recorder, "5"));
+            }
+            Form wizard = PageTwo(recorder);
             Assert.Equal("Отсутствуют данные регистратора", message.Result);
             Assert.Equal(new[] { "Параметр 5", "Температура = 12" }, Items(wizard));
             Assert.Empty(GreenDays(wizard));
