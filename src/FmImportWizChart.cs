@@ -52,10 +52,10 @@ namespace CalroRix
         {
             if (this.clbParams.SelectedItem != null)
             {
-                int index = this.cmbDeviceType.SelectedIndex;
+                int deviceType = this.cmbDeviceType.SelectedIndex;
                 // Only the two entries of cmbDeviceType are valid. The index is passed to LoadFile
                 // as the controller model.
-                if ((index < 0) || (index > 1))
+                if ((deviceType < 0) || (deviceType > 1))
                 {
                     MessageBox.Show("Неверный выбор типа контроллера");
                 }
@@ -63,13 +63,13 @@ namespace CalroRix
                 // The signal number comes after the last '=' or space in the item text, which is the
                 // format written in tabPage2_Enter.
                 string[] strArray = itemText.Split(new char[] { '=', ' ' });
-                int num2 = Convert.ToInt32(strArray[strArray.Length - 1]);
-                int num3 = -1;
+                int number = Convert.ToInt32(strArray[strArray.Length - 1]);
+                int index = -1;
                 for (int i = 0; i < this.signals.Length; i++)
                 {
-                    if (this.signals[i].signum == num2)
+                    if (this.signals[i].signum == number)
                     {
-                        num3 = i;
+                        index = i;
                         break;
                     }
                 }
@@ -78,7 +78,7 @@ namespace CalroRix
                     MdiParent = base.MdiParent
                 };
                 form.Show();
-                Signal signal = this.signals[num3];
+                Signal signal = this.signals[index];
                 // The dates are sorted so that days are loaded into the chart in time order.
                 Array.Sort<DateTime>(signal.sigdates);
                 for (int j = 0; j < signal.sigdates.Length; j++)
@@ -87,11 +87,11 @@ namespace CalroRix
                     // is skipped, not loaded.
                     if (signal.sigdates[j].Year != 1)
                     {
-                        // Rebuilds the file name from the date in the same DDMMYY form tanks
-                        // parse, so 5 July 2013 gives "050713.dat". The year is printed as Year
-                        // minus 2000.
-                        string str2 = string.Format("{0:00}", signal.sigdates[j].Day) + string.Format("{0:00}", signal.sigdates[j].Month) + string.Format("{0:00}", signal.sigdates[j].Year - 0x7d0) + ".dat";
-                        form.LoadFile(index, signal.path + str2, signal.signame, signal.sigdates[j].Year, signal.sigdates[j].Month, signal.sigdates[j].Day);
+                        // Rebuilds the file name from the date in the same DDMMYY form that
+                        // tabPage2_Enter parses, so 5 July 2013 gives "050713.dat". The year is
+                        // printed as Year minus 2000.
+                        string fileName = string.Format("{0:00}", signal.sigdates[j].Day) + string.Format("{0:00}", signal.sigdates[j].Month) + string.Format("{0:00}", signal.sigdates[j].Year - 0x7d0) + ".dat";
+                        form.LoadFile(deviceType, signal.path + fileName, signal.signame, signal.sigdates[j].Year, signal.sigdates[j].Month, signal.sigdates[j].Day);
                     }
                 }
             }
@@ -103,8 +103,8 @@ namespace CalroRix
                 MdiParent = base.MdiParent
             };
             form.Show();
-            int index = this.cmbDeviceType.SelectedIndex;
-            if ((index < 0) || (index > 1))
+            int deviceType = this.cmbDeviceType.SelectedIndex;
+            if ((deviceType < 0) || (deviceType > 1))
             {
                 MessageBox.Show("Неверный выбор типа контроллера");
             }
@@ -112,24 +112,24 @@ namespace CalroRix
             {
                 string itemText = this.clbParams.GetItemText(this.clbParams.CheckedItems[i]);
                 string[] strArray = itemText.Split(new char[] { '=', ' ' });
-                int num3 = Convert.ToInt32(strArray[strArray.Length - 1]);
-                int num4 = -1;
+                int number = Convert.ToInt32(strArray[strArray.Length - 1]);
+                int index = -1;
                 for (int j = 0; j < this.signals.Length; j++)
                 {
-                    if (this.signals[j].signum == num3)
+                    if (this.signals[j].signum == number)
                     {
-                        num4 = j;
+                        index = j;
                         break;
                     }
                 }
-                Signal signal = this.signals[num4];
+                Signal signal = this.signals[index];
                 Array.Sort<DateTime>(signal.sigdates);
                 for (int k = 0; k < signal.sigdates.Length; k++)
                 {
-                    string str2 = string.Format("{0:00}", signal.sigdates[k].Day) + string.Format("{0:00}", signal.sigdates[k].Month) + string.Format("{0:00}", signal.sigdates[k].Year - 0x7d0) + ".dat";
+                    string fileName = string.Format("{0:00}", signal.sigdates[k].Day) + string.Format("{0:00}", signal.sigdates[k].Month) + string.Format("{0:00}", signal.sigdates[k].Year - 0x7d0) + ".dat";
                     if (signal.sigdates[k].Year != 1)
                     {
-                        form.LoadFile(index, signal.path + str2, signal.signame, signal.sigdates[k].Year, signal.sigdates[k].Month, signal.sigdates[k].Day);
+                        form.LoadFile(deviceType, signal.path + fileName, signal.signame, signal.sigdates[k].Year, signal.sigdates[k].Month, signal.sigdates[k].Day);
                     }
                 }
             }
@@ -154,7 +154,7 @@ namespace CalroRix
             }
         }
 
-        private void button1_Click(object sender, EventArgs e)
+        private void btnSelectFolder_Click(object sender, EventArgs e)
         {
             // The browser dialog opens on the folder currently shown in the path box.
             this.folderBrowserDialog1.SelectedPath = this.cmbPath.Text;
@@ -291,7 +291,7 @@ namespace CalroRix
             this.btnSelectFolder.TabIndex = 3;
             this.btnSelectFolder.Text = "...";
             this.btnSelectFolder.UseVisualStyleBackColor = true;
-            this.btnSelectFolder.Click += new EventHandler(this.button1_Click);
+            this.btnSelectFolder.Click += new EventHandler(this.btnSelectFolder_Click);
             this.label1.AutoSize = true;
             this.label1.Location = new Point(0x18, 0x1d);
             this.label1.Name = "label1";
@@ -465,17 +465,17 @@ namespace CalroRix
         private void LoadPath()
         {
             RegistryKey key = Registry.CurrentUser.OpenSubKey(@"software\KB Agava\CalroRix 2\Settings", true);
-            int num = 0;
+            int count = 0;
             if (key != null)
             {
                 // No more than ten entries are read, which is the same cap that SavePath and the
                 // folder history keep.
-                num = (int) key.GetValue("w1pathct", 0);
-                if (num > 10)
+                count = (int) key.GetValue("w1pathct", 0);
+                if (count > 10)
                 {
-                    num = 10;
+                    count = 10;
                 }
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < count; i++)
                 {
                     // Values are named w1path0, w1path1 and so on, up to the count stored in
                     // w1pathct.
@@ -501,18 +501,18 @@ namespace CalroRix
             {
                 string itemText = this.clbParams.GetItemText(this.clbParams.SelectedItem);
                 string[] strArray = itemText.Split(new char[] { '=', ' ' });
-                int num3 = Convert.ToInt32(strArray[strArray.Length - 1]);
+                int number = Convert.ToInt32(strArray[strArray.Length - 1]);
                 int index = -1;
                 for (int i = 0; i < this.signals.Length; i++)
                 {
-                    if (this.signals[i].signum == num3)
+                    if (this.signals[i].signum == number)
                     {
                         index = i;
                         break;
                     }
                 }
                 Pabo.Calendar.SelectedDatesCollection selectedDates = this.monthCalendar1.SelectedDates;
-                bool flag = false;
+                bool found = false;
                 for (int j = 0; j < selectedDates.Count; j++)
                 {
                     for (int k = 0; k < this.signals[index].sigdates.Length; k++)
@@ -522,15 +522,15 @@ namespace CalroRix
                         // to load is toggled.
                         if (this.signals[index].sigdates[k] == selectedDates[j])
                         {
-                            flag = true;
+                            found = true;
                             this.signals[index].sigdates = this.Remove(this.signals[index].sigdates, selectedDates[j]);
                             break;
                         }
-                        // flag must describe only the last comparison. A match breaks out with it
+                        // found must describe only the last comparison. A match breaks out with it
                         // true, and finishing the loop leaves it false.
-                        flag = false;
+                        found = false;
                     }
-                    if (!flag)
+                    if (!found)
                     {
                         int length = this.signals[index].sigdates.Length;
                         // The array grows by one slot, and the new day is written into that slot.
@@ -564,22 +564,22 @@ namespace CalroRix
             }
             // The caller only calls this after finding item, so the array holds at least one
             // element.
-            DateTime[] timeArray = new DateTime[array.Length - 1];
-            int num3 = 0;
-            int num4 = 0;
-            while (num3 < timeArray.Length)
+            DateTime[] result = new DateTime[array.Length - 1];
+            int to = 0;
+            int from = 0;
+            while (to < result.Length)
             {
                 // The matched position is stepped over once, and every later element shifts down
                 // by one.
-                if (num4 == index)
+                if (from == index)
                 {
-                    num4++;
+                    from++;
                 }
-                timeArray[num3] = array[num4];
-                num3++;
-                num4++;
+                result[to] = array[from];
+                to++;
+                from++;
             }
-            return timeArray;
+            return result;
         }
 
         private void SavePath()
@@ -610,30 +610,30 @@ namespace CalroRix
             {
                 string itemText = this.clbParams.GetItemText(this.clbParams.SelectedItem);
                 string[] strArray = itemText.Split(new char[] { '=', ' ' });
-                int num3 = Convert.ToInt32(strArray[strArray.Length - 1]);
-                selectedIndex = -1;
+                int number = Convert.ToInt32(strArray[strArray.Length - 1]);
+                int index = -1;
                 for (int i = 0; i < this.signals.Length; i++)
                 {
-                    if (this.signals[i].signum == num3)
+                    if (this.signals[i].signum == number)
                     {
-                        selectedIndex = i;
+                        index = i;
                         break;
                     }
                 }
                 // Each day that has data is shown as a green date item, and the old items are
                 // cleared first.
-                Pabo.Calendar.DateItem[] items = new Pabo.Calendar.DateItem[this.signals[selectedIndex].sigdates.Length];
+                Pabo.Calendar.DateItem[] items = new Pabo.Calendar.DateItem[this.signals[index].sigdates.Length];
                 items.Initialize();
-                for (int j = 0; j < this.signals[selectedIndex].sigdates.Length; j++)
+                for (int j = 0; j < this.signals[index].sigdates.Length; j++)
                 {
                     items[j] = new Pabo.Calendar.DateItem();
                     // Only year, month and day are kept, so the items match whole calendar days.
-                    items[j].Date = new DateTime(this.signals[selectedIndex].sigdates[j].Year, this.signals[selectedIndex].sigdates[j].Month, this.signals[selectedIndex].sigdates[j].Day);
+                    items[j].Date = new DateTime(this.signals[index].sigdates[j].Year, this.signals[index].sigdates[j].Month, this.signals[index].sigdates[j].Day);
                     items[j].BackColor1 = Color.PaleGreen;
                 }
                 this.monthCalendar1.AddDateInfo(items);
                 this.monthCalendar1.Refresh();
-                Signal signal = this.signals[selectedIndex];
+                Signal signal = this.signals[index];
                 // After sorting, the calendar opens on the month of the earliest day.
                 Array.Sort<DateTime>(signal.sigdates);
                 if (signal.sigdates.Length > 0)
@@ -742,33 +742,32 @@ namespace CalroRix
                 if (File.Exists(path))
                 {
                     FileStream input = new FileStream(path, FileMode.Open, FileAccess.Read);
-                    BinaryReader reader2 = new BinaryReader(input);
+                    BinaryReader binaryReader = new BinaryReader(input);
                     while (input.Position < input.Length)
                     {
-                        string[] strArray3;
                         // signals.dat holds a sequence of 16-bit parameter numbers, and the value
                         // 0xFFFF ends the list early.
-                        ushort number = reader2.ReadUInt16();
+                        ushort number = binaryReader.ReadUInt16();
                         if (number == ushort.MaxValue)
                         {
                             break;
                         }
                         // Numbers that are not found in ai.sig are listed under a generic label.
                         string item = "Параметр ";
-                        int num3 = 0;
-                        while (num3 < i)
+                        int index = 0;
+                        while (index < i)
                         {
-                            if (this.signals[num3].signum == number)
+                            if (this.signals[index].signum == number)
                             {
                                 // The list text always ends with "= number". The other handlers
                                 // split on '=' and take the last piece to find the signal again.
-                                item = this.signals[num3].signame + " = ";
+                                item = this.signals[index].signame + " = ";
                                 break;
                             }
-                            num3++;
+                            index++;
                         }
                         item = item + Convert.ToString(number);
-                        if (num3 == i)
+                        if (index == i)
                         {
                             this.signals[i].signum = number;
                             this.signals[i++].signame = item;
@@ -780,27 +779,27 @@ namespace CalroRix
                         // the chosen folder. A missing subfolder counts as one without day files.
                         string folder = this.cmbPath.Text + @"\" + Convert.ToString(number);
                         string[] files = Directory.Exists(folder) ? Directory.GetFiles(folder, "*.dat") : new string[0];
-                        // num3 is the loop position where the search for the number stopped. When
+                        // index is the loop position where the search for the number stopped. When
                         // the number is known, the dates and files go onto the matching entry of
                         // signals.
-                        this.signals[num3].sigdates = new DateTime[files.GetLength(0)];
-                        this.signals[num3].sigfiles = new string[files.GetLength(0)];
-                        this.signals[num3].path = this.cmbPath.Text + @"\" + Convert.ToString(number) + @"\";
-                        int num4 = 0;
+                        this.signals[index].sigdates = new DateTime[files.Length];
+                        this.signals[index].sigfiles = new string[files.Length];
+                        this.signals[index].path = this.cmbPath.Text + @"\" + Convert.ToString(number) + @"\";
+                        int fileIndex = 0;
                         if (files.Length > 0)
                         {
-                            foreach (string str8 in files)
+                            foreach (string file in files)
                             {
-                                strArray3 = str8.Split(new char[] { '\\', '/' });
-                                string str9 = strArray3[strArray3.GetLength(0) - 1];
-                                str9 = str9.Replace(".dat", "");
+                                string[] parts = file.Split(new char[] { '\\', '/' });
+                                string name = parts[parts.Length - 1];
+                                name = name.Replace(".dat", "");
                                 // The file name is read as DDMMYY, and the two-digit year is taken
                                 // as 2000 plus YY. For example, "150312.dat" becomes 15 March
                                 // 2012. Characters beyond the first six are ignored.
-                                DateTime time = new DateTime(Convert.ToInt32(str9.Substring(4, 2)) + 0x7d0, Convert.ToInt32(str9.Substring(2, 2)), Convert.ToInt32(str9.Substring(0, 2)), 0, 0, 0);
-                                this.signals[num3].sigdates[num4] = time;
-                                this.signals[num3].sigfiles[num4] = str8;
-                                num4++;
+                                DateTime time = new DateTime(Convert.ToInt32(name.Substring(4, 2)) + 0x7d0, Convert.ToInt32(name.Substring(2, 2)), Convert.ToInt32(name.Substring(0, 2)), 0, 0, 0);
+                                this.signals[index].sigdates[fileIndex] = time;
+                                this.signals[index].sigfiles[fileIndex] = file;
+                                fileIndex++;
                             }
                         }
                         else
@@ -808,7 +807,7 @@ namespace CalroRix
                             MessageBox.Show("Отсутствуют данные регистратора");
                         }
                     }
-                    reader2.Close();
+                    binaryReader.Close();
                     input.Close();
                     // Selecting the first item makes the calendar show that parameter's days
                     // straight away.

@@ -78,7 +78,7 @@ namespace CalroRix.Tests
                 }
             });
             var answer = Ui.AnswerDialog("OK");
-            Ui.Do(() => Ui.Call(wizard, "button1_Click", null, EventArgs.Empty));
+            Ui.Do(() => Ui.Call(wizard, "btnSelectFolder_Click", null, EventArgs.Empty));
             answer.Wait();
             Assert.Equal(10, Ui.Do(() => path.Items.Count));
             Assert.Equal("/old1", Ui.Do(() => path.Items[0]));
