@@ -90,7 +90,7 @@ namespace CalroRix
                         // Rebuilds the file name from the date in the same DDMMYY form that
                         // tabPage2_Enter parses, so 5 July 2013 gives "050713.dat". The year is
                         // printed as Year minus 2000.
-                        string fileName = string.Format("{0:00}", signal.sigdates[j].Day) + string.Format("{0:00}", signal.sigdates[j].Month) + string.Format("{0:00}", signal.sigdates[j].Year - 0x7d0) + ".dat";
+                        string fileName = string.Format("{0:00}", signal.sigdates[j].Day) + string.Format("{0:00}", signal.sigdates[j].Month) + string.Format("{0:00}", signal.sigdates[j].Year - 2000) + ".dat";
                         form.LoadFile(deviceType, signal.path + fileName, signal.signame, signal.sigdates[j].Year, signal.sigdates[j].Month, signal.sigdates[j].Day);
                     }
                 }
@@ -126,7 +126,7 @@ namespace CalroRix
                 Array.Sort<DateTime>(signal.sigdates);
                 for (int k = 0; k < signal.sigdates.Length; k++)
                 {
-                    string fileName = string.Format("{0:00}", signal.sigdates[k].Day) + string.Format("{0:00}", signal.sigdates[k].Month) + string.Format("{0:00}", signal.sigdates[k].Year - 0x7d0) + ".dat";
+                    string fileName = string.Format("{0:00}", signal.sigdates[k].Day) + string.Format("{0:00}", signal.sigdates[k].Month) + string.Format("{0:00}", signal.sigdates[k].Year - 2000) + ".dat";
                     if (signal.sigdates[k].Year != 1)
                     {
                         form.LoadFile(deviceType, signal.path + fileName, signal.signame, signal.sigdates[k].Year, signal.sigdates[k].Month, signal.sigdates[k].Day);
@@ -378,7 +378,7 @@ namespace CalroRix
             this.label2.TabIndex = 0;
             this.label2.Text = "2. Выберите параметры для загрузки";
             this.monthCalendar1.ActiveMonth.Month = 11;
-            this.monthCalendar1.ActiveMonth.Year = 0x7dc;
+            this.monthCalendar1.ActiveMonth.Year = 2012;
             this.monthCalendar1.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
             this.monthCalendar1.Culture = new CultureInfo("ru-RU");
             this.monthCalendar1.FirstDayOfWeek = 2;
@@ -389,7 +389,7 @@ namespace CalroRix
             this.monthCalendar1.ImageList = null;
             this.monthCalendar1.Location = new Point(0x146, 40);
             this.monthCalendar1.MaxDate = new DateTime(2099, 11, 30, 0, 0, 0, 0);
-            this.monthCalendar1.MinDate = new DateTime(0x7d0, 11, 30, 0, 0, 0, 0);
+            this.monthCalendar1.MinDate = new DateTime(2000, 11, 30, 0, 0, 0, 0);
             this.monthCalendar1.MinimumSize = new Size(0x7c, 0x6a);
             this.monthCalendar1.Month.BackgroundImage = null;
             this.monthCalendar1.Month.BorderStyles.Selected = ButtonBorderStyle.None;
@@ -701,10 +701,10 @@ namespace CalroRix
             {
                 // The reader is opened with a fixed code page and without byte-order detection, so
                 // that the names in ai.sig decode the same way on every run.
-                StreamReader reader = new StreamReader(path, Encoding.GetEncoding(0x4e3), false, 0x3e800);
+                StreamReader reader = new StreamReader(path, Encoding.GetEncoding(1251), false, 256000);
                 // A fixed table of 1000 entries. Each non-empty line of ai.sig fills the next
                 // entry.
-                this.signals = new Signal[0x3e8];
+                this.signals = new Signal[1000];
                 int i = 0;
                 string line;
                 while ((line = reader.ReadLine()) != null)
@@ -796,7 +796,7 @@ namespace CalroRix
                                 // The file name is read as DDMMYY, and the two-digit year is taken
                                 // as 2000 plus YY. For example, "150312.dat" becomes 15 March
                                 // 2012. Characters beyond the first six are ignored.
-                                DateTime time = new DateTime(Convert.ToInt32(name.Substring(4, 2)) + 0x7d0, Convert.ToInt32(name.Substring(2, 2)), Convert.ToInt32(name.Substring(0, 2)), 0, 0, 0);
+                                DateTime time = new DateTime(Convert.ToInt32(name.Substring(4, 2)) + 2000, Convert.ToInt32(name.Substring(2, 2)), Convert.ToInt32(name.Substring(0, 2)), 0, 0, 0);
                                 this.signals[index].sigdates[fileIndex] = time;
                                 this.signals[index].sigfiles[fileIndex] = file;
                                 fileIndex++;
