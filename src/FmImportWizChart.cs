@@ -709,9 +709,8 @@ namespace CalroRix
                 string line;
                 while ((line = reader.ReadLine()) != null)
                 {
-                    string[] strArray = new string[10];
                     // Each line is the signal name, then tabs, then its numeric id.
-                    strArray = line.Split(new char[] { '\t' });
+                    string[] strArray = line.Split(new char[] { '\t' });
                     // A line needs at least a name and one more tab-separated field to count as a
                     // signal definition.
                     if (strArray.Length >= 2)

@@ -187,8 +187,7 @@ namespace CalroRix
 
                         double x, y;
 
-                        // This loop variable hides the cp properties field inside the loop.
-                        for (int cp = 0; cp < nPoints; cp++)
+                        for (int p = 0; p < nPoints; p++)
                         {
                             fs.Read(buf, 0, 8);
                             x = System.BitConverter.ToDouble(buf, 0);
