@@ -759,7 +759,7 @@ namespace CalroRix
                             if (this.signals[index].signum == number)
                             {
                                 // The list text always ends with "= number". The other handlers
-                                // split on '=' and take the last piece to find the signal again.
+                                // split on '=' and ' ', and take the last piece to find the signal.
                                 item = this.signals[index].signame + " = ";
                                 break;
                             }
@@ -783,7 +783,7 @@ namespace CalroRix
                         // signals.
                         this.signals[index].sigdates = new DateTime[files.Length];
                         this.signals[index].sigfiles = new string[files.Length];
-                        this.signals[index].path = this.cmbPath.Text + @"\" + Convert.ToString(number) + @"\";
+                        this.signals[index].path = folder + @"\";
                         int fileIndex = 0;
                         if (files.Length > 0)
                         {
