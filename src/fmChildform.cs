@@ -597,14 +597,20 @@ namespace CalroRix
             }
         }
 
+        // The splitter's place tells whether the properties panel is open: Mono keeps Panel2's
+        // width when it pushes the collapsed panel past the edge.
+        private bool PropsOpen
+        {
+            get { return this.scPanel.SplitterDistance + this.scPanel.SplitterWidth < this.scPanel.Width; }
+        }
+
         private void tsbProperties_Click(object sender, EventArgs e)
         {
             int width = this.PropsWidth;
 
             // Toggles the properties panel: it collapses it to zero width, or opens it at the
-            // width last saved. The splitter's place tells whether it is open: Mono keeps Panel2's
-            // width when it pushes the collapsed panel past the edge.
-            if (this.scPanel.SplitterDistance + this.scPanel.SplitterWidth < this.scPanel.Width)
+            // width last saved.
+            if (this.PropsOpen)
             {
                 this.scPanel.SplitterDistance = scPanel.Width;
             }
@@ -727,7 +733,7 @@ namespace CalroRix
         {
             // Saved as the distance from the right edge, so the panel keeps its width when the
             // window size changes. A collapsed panel keeps the width it had when it was open.
-            if (scPanel.SplitterDistance + scPanel.SplitterWidth < scPanel.Width)
+            if (PropsOpen)
             {
                 PropsWidth = scPanel.Width - scPanel.SplitterDistance;
             }
