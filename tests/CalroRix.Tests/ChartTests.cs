@@ -23,7 +23,7 @@ namespace CalroRix.Tests
         }
 
         [Fact]
-        public void J14_StoreSignalDataPlotsFromAnyThread()
+        public void StoreSignalDataPlotsFromAnyThread()
         {
             fmChildform chart = Chart(Files.Dat(Files.NewFolder()));
             chart.StoreSignalData("s", 1.5f, Files.Day);
@@ -71,7 +71,7 @@ namespace CalroRix.Tests
         }
 
         [Fact]
-        public void J9_PrintPutsTheChartOnThePdfPrinter()
+        public void PrintPutsTheChartOnThePdfPrinter()
         {
             string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF");
             int before = Directory.Exists(folder) ? Directory.GetFiles(folder, "*.pdf").Length : 0;
@@ -87,7 +87,7 @@ namespace CalroRix.Tests
         }
 
         [Fact]
-        public void J10_PropertiesPanelTogglesKeepsItsWidthAndSetsTheTitle()
+        public void PropertiesPanelTogglesKeepsItsWidthAndSetsTheTitle()
         {
             fmChildform chart = Chart(Files.Dat(Files.NewFolder()));
             SplitContainer panel = Ui.Get<SplitContainer>(chart, "scPanel");
@@ -124,7 +124,7 @@ namespace CalroRix.Tests
         }
 
         [Fact]
-        public void J11_LeftClickReadsOutThePointAndRingsIt()
+        public void LeftClickReadsOutThePointAndRingsIt()
         {
             fmChildform chart = Chart(Files.Tcf(Files.NewFolder()));
             GraphPane pane = chart.zgChart1.GraphPane;

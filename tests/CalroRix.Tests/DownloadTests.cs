@@ -49,7 +49,7 @@ namespace CalroRix.Tests
         }
 
         [Fact]
-        public void J12_TcpDownloadDrawsACurvePerSignal()
+        public void TcpDownloadDrawsACurvePerSignal()
         {
             Assert.True(controller);
             Form main = Ui.Start("tcp", "01.03.2024", "01.03.2024 12:00", "12", "7");
@@ -75,7 +75,7 @@ namespace CalroRix.Tests
         }
 
         [Fact]
-        public void J13_RtuFramingGivesTheSamePoints()
+        public void RtuFramingGivesTheSamePoints()
         {
             Assert.True(controller);
             fmChildform chart;

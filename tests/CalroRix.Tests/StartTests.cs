@@ -13,7 +13,7 @@ namespace CalroRix.Tests
     public class StartTests
     {
         [Fact]
-        public void J1_StartOpensMainWindowWithWizard()
+        public void StartOpensMainWindowWithWizard()
         {
             IAsyncResult run = Ui.Begin(() => Ui.Program.GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { new string[0] }));
             Form main = null;
@@ -34,7 +34,7 @@ namespace CalroRix.Tests
         }
 
         [Fact]
-        public void J2_EachFileOpensInItsOwnChartWindow()
+        public void EachFileOpensInItsOwnChartWindow()
         {
             string dir = Files.NewFolder();
             Form main = Ui.Start(Files.Tcf(dir), Files.Dat(dir));
@@ -60,7 +60,7 @@ namespace CalroRix.Tests
         }
 
         [Fact]
-        public void J3_WizardPageOneTakesAPathAndKeepsTheHistory()
+        public void WizardPageOneTakesAPathAndKeepsTheHistory()
         {
             string dir = Files.NewFolder();
             Form wizard = Ui.Do(() => Ui.Start().MdiChildren.Single());
@@ -97,7 +97,7 @@ namespace CalroRix.Tests
         }
 
         [Fact]
-        public void J7_SavedChartReopensWithTheSameCurves()
+        public void SavedChartReopensWithTheSameCurves()
         {
             string dir = Files.NewFolder();
             string saved = Path.Combine(dir, "saved.tcf");
@@ -116,7 +116,7 @@ namespace CalroRix.Tests
         }
 
         [Fact]
-        public void J8_ExportWritesLabelThenDateValueLines()
+        public void ExportWritesLabelThenDateValueLines()
         {
             string dir = Files.NewFolder();
             string csv = Path.Combine(dir, "out.csv");

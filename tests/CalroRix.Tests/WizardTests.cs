@@ -75,7 +75,7 @@ namespace CalroRix.Tests
         static readonly string[] TwoDays = { "15.03.2012 10:20 1.5", "15.03.2012 11:40 2.5", "02.04.2012 10:20 1.5", "02.04.2012 11:40 2.5" };
 
         [Fact]
-        public void J4_PageTwoListsParametersAndTogglesDays()
+        public void PageTwoListsParametersAndTogglesDays()
         {
             Form wizard = PageTwo(Files.Recorder(true, "12/020412", "12/150312", "7/150312"));
             Assert.Equal(new[] { "Температура = 12", "Давление = 7" }, Items(wizard));
@@ -97,7 +97,7 @@ namespace CalroRix.Tests
         [Theory]
         [InlineData(0, false)]
         [InlineData(1, true)]
-        public void J5_LoadCurrentOpensTheSelectedParameter(int device, bool eightBytes)
+        public void LoadCurrentOpensTheSelectedParameter(int device, bool eightBytes)
         {
             Form wizard = PageTwo(Files.Recorder(eightBytes, "12/020412", "12/150312", "7/150312"));
             Ui.Do(() => Ui.Get<ComboBox>(wizard, "cmbDeviceType").SelectedIndex = device);
@@ -107,7 +107,7 @@ namespace CalroRix.Tests
         }
 
         [Fact]
-        public void J6_LoadSelectedOpensOneChartWithACurveEach()
+        public void LoadSelectedOpensOneChartWithACurveEach()
         {
             Form wizard = PageTwo(Files.Recorder(true, "12/020412", "12/150312", "7/150312"));
             CurveList curves = Load(wizard, "btnLoadSelected_Click");
